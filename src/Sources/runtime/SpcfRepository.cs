@@ -1,12 +1,7 @@
 using Intuit.Jalrato.Foundations.Subsystem.DataAccess;
-using Intuit.Jalrato.Foundations.Subsystem.DataAccess.Entity.Exception;
-using Intuit.Jalrato.Foundations.Component.PluginManager;
 using Intuit.Jalrato.Foundations.Subsystem.DataAccess.Entity;
 using Intuit.Jalrato.Foundations.Primary.ExceptionHandling;
 using Intuit.Jalrato.Foundations.Primary.Logging;
-using Intuit.Jalrato.Foundations.Subsystem.DataAccessUtil;
-using Intuit.Jalrato.Foundations.Subsystem.DataAccess.Entity.Configuration;
-using Intuit.Jalrato.Foundations.Subsystem.DataAccess.Configuration;
 using System.Collections.Generic;
 
 namespace Intuit.Jalrato.Foundations.Subsystem.Repository
