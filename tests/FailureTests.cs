@@ -20,6 +20,15 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository.Tests
         }
 
         [Fact]
+        public void NullArgumentsAreRefusedBeforeAnyWork()
+        {
+            Assert.Throws<SpcfArgumentNullException>(() => mRepository.Save((Customer)null));
+            Assert.Throws<SpcfArgumentNullException>(() => mRepository.Delete((Customer[])null));
+            Assert.Throws<SpcfArgumentNullException>(() => mRepository.FindByIdLazy<Customer>(typeof(Customer), null));
+            Assert.Throws<SpcfArgumentNullException>(() => SpcfRepository.InitializeCrudDelegate(null));
+        }
+
+        [Fact]
         public void OtherExceptionsAreWrappedByOperationKind()
         {
             SpcfRepository.InitializeCrudDelegate(new RecordingCrudDelegate { Failure = new InvalidOperationException("create failed") });
