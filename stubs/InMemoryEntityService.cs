@@ -306,11 +306,22 @@ namespace Intuit.Jalrato.Foundations.Stubs
         /// </summary>
         private sealed class GraphCollector : ISpcfEntityVisitor
         {
-            internal readonly List<SpcfEntity> Entities = new List<SpcfEntity>();
+            private readonly List<SpcfEntity> mEntities = new List<SpcfEntity>();
+
+            /// <summary>
+            /// The entities visited, in order.
+            /// </summary>
+            internal List<SpcfEntity> Entities
+            {
+                get
+                {
+                    return mEntities;
+                }
+            }
 
             public void VisitEntity(SpcfEntity entity, int depth)
             {
-                Entities.Add(entity);
+                mEntities.Add(entity);
             }
 
             public void VisitDataObject(object dataObject, int depth)

@@ -10,6 +10,8 @@ namespace Intuit.Jalrato.Foundations.Subsystem.DataAccess.Entity
         private readonly string mName;
         private readonly SpcfArrayList<SpcfAbstractPropertyDefinition> mPropertyDefinitions =
             SpcfArrayList<SpcfAbstractPropertyDefinition>.CreateInstance();
+        private SpcfAbstractEntityType mSpecializedType;
+        private SpcfAbstractEntityType mExtendedType;
 
         /// <summary>
         /// Creates the type with its name.
@@ -41,12 +43,32 @@ namespace Intuit.Jalrato.Foundations.Subsystem.DataAccess.Entity
         /// <summary>
         /// The base type this type specializes, or null.
         /// </summary>
-        public SpcfAbstractEntityType SpecializedType { get; set; }
+        public SpcfAbstractEntityType SpecializedType
+        {
+            get
+            {
+                return mSpecializedType;
+            }
+            set
+            {
+                mSpecializedType = value;
+            }
+        }
 
         /// <summary>
         /// The type this extension type extends; null unless it is an extension.
         /// </summary>
-        public SpcfAbstractEntityType ExtendedType { get; set; }
+        public SpcfAbstractEntityType ExtendedType
+        {
+            get
+            {
+                return mExtendedType;
+            }
+            set
+            {
+                mExtendedType = value;
+            }
+        }
 
         /// <summary>
         /// True when the type extends another type.

@@ -7,6 +7,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.DataAccess.Entity
     {
         private readonly string mModelName;
         private readonly int mModelVersion;
+        private SpcfAbstractEntityType mCustomizedType;
 
         /// <summary>
         /// Creates the type with its name, model name and model version.
@@ -42,6 +43,16 @@ namespace Intuit.Jalrato.Foundations.Subsystem.DataAccess.Entity
         /// <summary>
         /// The static type this type customizes; null when freestanding.
         /// </summary>
-        public SpcfAbstractEntityType CustomizedType { get; set; }
+        public SpcfAbstractEntityType CustomizedType
+        {
+            get
+            {
+                return mCustomizedType;
+            }
+            set
+            {
+                mCustomizedType = value;
+            }
+        }
     }
 }

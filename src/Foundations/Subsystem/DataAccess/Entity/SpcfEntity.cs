@@ -160,7 +160,11 @@ namespace Intuit.Jalrato.Foundations.Subsystem.DataAccess.Entity
                     {
                         foreach (object item in (IEnumerable)property.Value)
                         {
-                            (item as SpcfEntity)?.Visit(visitor, deep, depth + 1, visited);
+                            SpcfEntity itemEntity = item as SpcfEntity;
+                            if (itemEntity != null)
+                            {
+                                itemEntity.Visit(visitor, deep, depth + 1, visited);
+                            }
                         }
                     }
                 }

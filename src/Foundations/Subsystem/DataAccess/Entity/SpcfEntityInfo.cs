@@ -35,7 +35,17 @@ namespace Intuit.Jalrato.Foundations.Subsystem.DataAccess.Entity
         {
             get
             {
-                return mDefinition ?? sMetadataTypes.GetOrAdd(mEntity.GetType(), type => new SpcfEntityType(type.Name, type));
+                if (mDefinition != null)
+                {
+                    return mDefinition;
+                }
+                Type entityClass = mEntity.GetType();
+                SpcfEntityType metadataType;
+                if (!sMetadataTypes.TryGetValue(entityClass, out metadataType))
+                {
+                    metadataType = sMetadataTypes.GetOrAdd(entityClass, new SpcfEntityType(entityClass.Name, entityClass));
+                }
+                return metadataType;
             }
         }
 
