@@ -264,14 +264,13 @@ namespace Intuit.Jalrato.Foundations.Stubs
         }
 
         /// <summary>
-        /// True when the chain that starts at the type and follows next reaches the target.
+        /// True when the chain that starts at the item and follows next reaches the target.
         /// </summary>
-        private static bool Reaches(SpcfAbstractEntityType type, SpcfAbstractEntityType target,
-            Func<SpcfAbstractEntityType, SpcfAbstractEntityType> next)
+        private static bool Reaches<T>(T item, T target, Func<T, T> next) where T : class
         {
-            for (; type != null; type = next(type))
+            for (; item != null; item = next(item))
             {
-                if (type == target)
+                if (item == target)
                 {
                     return true;
                 }

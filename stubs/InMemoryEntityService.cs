@@ -42,11 +42,17 @@ namespace Intuit.Jalrato.Foundations.Stubs
         }
 
         /// <summary>
-        /// Stores the entity and its composition descendants, each persisted; answers the same entity.
+        /// Stores the entity with its composition descendants and extensions, each persisted, and removes the stored
+        /// composition descendants that its graph no longer reaches; answers the same entity.
         /// </summary>
         public T Save<T>(T entity) where T : SpcfEntity
         {
-            foreach (SpcfEntity member in CompositionFamily(entity))
+            List<SpcfEntity> family = Family(entity);
+            foreach (SpcfEntity removed in mStore.Values.Where(stored => !family.Contains(stored) && Reaches(stored, entity, CompositionParent)).ToList())
+            {
+                Delete(removed);
+            }
+            foreach (SpcfEntity member in family)
             {
                 Store(member);
             }
@@ -66,13 +72,13 @@ namespace Intuit.Jalrato.Foundations.Stubs
         }
 
         /// <summary>
-        /// Removes the entity and its composition descendants.
+        /// Removes the entity with its composition descendants and extensions.
         /// </summary>
         public void Delete(SpcfEntity entity)
         {
-            foreach (SpcfEntity member in CompositionFamily(entity))
+            foreach (SpcfEntity member in Family(entity))
             {
-                mStore.Remove(member.Id);
+                Remove(member);
             }
         }
 
@@ -188,16 +194,23 @@ namespace Intuit.Jalrato.Foundations.Stubs
 
         /// <summary>
         /// Stores and answers a new entity of the target type whose properties take the values of the stored entity's
-        /// properties of the same names.
+        /// properties of the same names: those of its type and the types that type specializes, and the dynamic
+        /// properties of its customizing types.
         /// </summary>
         public T CopyToEntityType<T>(SpcfUniqueId id, SpcfDynamicEntityType dynamicEntityType, string name, string modelName, int version) where T : SpcfEntity
         {
             SpcfDynamicEntityType target = dynamicEntityType ?? GetDynamicEntityType(name, modelName, version);
             SpcfEntity source = mStore[id];
+            List<SpcfAbstractPropertyDefinition> sourceProperties = new List<SpcfAbstractPropertyDefinition>();
+            for (SpcfAbstractEntityType type = source.EntityInfo.Definition; type != null; type = type.SpecializedType)
+            {
+                sourceProperties.AddRange(type.PropertyDefinitions);
+            }
+            sourceProperties.AddRange(GetCustomizingPropertyDefinitionsClosure(source.EntityInfo.Definition));
             SpcfEntity copy = new SpcfEntity(target);
             foreach (SpcfAbstractPropertyDefinition targetProperty in target.PropertyDefinitions)
             {
-                foreach (SpcfAbstractPropertyDefinition sourceProperty in source.EntityInfo.Definition.PropertyDefinitions)
+                foreach (SpcfAbstractPropertyDefinition sourceProperty in sourceProperties)
                 {
                     if (sourceProperty.Name == targetProperty.Name)
                     {
@@ -276,23 +289,42 @@ namespace Intuit.Jalrato.Foundations.Stubs
         }
 
         /// <summary>
-        /// The entities in the root's graph whose composition-parent chain leads to the root, the root first.
+        /// Removes the entity from the store; a type with its property definitions.
         /// </summary>
-        private static List<SpcfEntity> CompositionFamily(SpcfEntity root)
+        private void Remove(SpcfEntity entity)
+        {
+            mStore.Remove(entity.Id);
+            SpcfAbstractEntityType type = entity as SpcfAbstractEntityType;
+            if (type != null)
+            {
+                foreach (SpcfAbstractPropertyDefinition definition in type.PropertyDefinitions)
+                {
+                    Remove(definition);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The entities in the root's graph whose composition-parent chain leads to the root, the root first, then the
+        /// extensions made on each of them, by the stored types that extend their types.
+        /// </summary>
+        private List<SpcfEntity> Family(SpcfEntity root)
         {
             GraphCollector collector = new GraphCollector();
             root.Visit(collector, true);
-            return collector.Entities.FindAll(entity =>
+            List<SpcfEntity> family = collector.Entities.FindAll(entity => Reaches(entity, root, CompositionParent));
+            for (int i = 0; i < family.Count; i++)
             {
-                for (SpcfEntity member = entity; member != null; member = CompositionParent(member))
+                foreach (SpcfEntityType type in GetExtendingTypes(family[i].EntityInfo.Definition).Where(type => type.EntityClass != null))
                 {
-                    if (member == root)
+                    SpcfEntity extension = family[i].GetExtension(type.EntityClass);
+                    if (extension != null)
                     {
-                        return true;
+                        family.Add(extension);
                     }
                 }
-                return false;
-            });
+            }
+            return family;
         }
 
         private static SpcfEntity CompositionParent(SpcfEntity child)

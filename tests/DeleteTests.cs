@@ -7,27 +7,34 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository.Tests
     public class DeleteTests : RepositoryTest
     {
         [Fact]
-        public void DeleteRemovesTheEntityWithItsCompositionChildren()
+        public void DeleteRemovesTheEntityWithItsCompositionChildrenAndExtensions()
         {
             Order order = SavedOrder();
+            mRepository.Save(new OrderNote(order));
 
             mRepository.Delete(order);
 
             Assert.Equal(0, mRepository.Count(typeof(Order)));
             Assert.Equal(0, mRepository.Count(typeof(Line)));
+            Assert.Equal(0, mRepository.Count(typeof(OrderNote)));
             Assert.Equal(1, mRepository.Count(typeof(Customer)));
         }
 
         [Fact]
-        public void DeleteRefusesNewEntityInGraphAndCompositionChild()
+        public void DeleteRefusesCompositionChildWhichGoesBySavingItsParentAndNewEntityInGraph()
         {
             Order order = SavedOrder();
-            order.SetProperty(Model.OrderCustomer, new Customer("Bob"));
+            Line line = order.Lines[0];
 
+            Assert.Throws<SpcfInvalidOperationException>(() => mRepository.Delete(line));
+            order.Lines.Remove(line);
+            mRepository.Save(order);
+            Assert.Equal(1, mRepository.Count(typeof(Line)));
+            Assert.Null(mRepository.FindByIdEager<Line>(typeof(Line), line.Id));
+
+            order.SetProperty(Model.OrderCustomer, new Customer("Bob"));
             Assert.Throws<SpcfInvalidOperationException>(() => mRepository.Delete(order));
-            Assert.Throws<SpcfInvalidOperationException>(() => mRepository.Delete(order.Lines[0]));
             Assert.Equal(1, mRepository.Count(typeof(Order)));
-            Assert.Equal(2, mRepository.Count(typeof(Line)));
         }
 
         [Fact]
@@ -68,6 +75,10 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository.Tests
 
             Assert.Equal(0, mRepository.Count(typeof(Customer)));
             Assert.Null(mRepository.FindByIdEager<SpcfEntity>(ratingType, rating.Id));
+
+            mRepository.Delete(typeof(SpcfDynamicEntityType), ratingType.Id);
+            Assert.Equal(0, mRepository.Count(typeof(SpcfDynamicEntityType)));
+            Assert.Equal(0, mRepository.Count(typeof(SpcfDynamicPropertyDefinition)));
         }
     }
 }

@@ -70,17 +70,23 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository.Tests
         [Fact]
         public void CopyToEntityTypeCopiesValuesByNameAndSavesTheCopy()
         {
-            Customer customer = mRepository.Save(new Customer("Ada"));
+            SpcfDynamicEntityType customerPlus = new SpcfDynamicEntityType("CustomerPlus", "Crm", 1) { CustomizedType = Model.CustomerType };
+            SpcfDynamicPropertyDefinition customerPhone = Model.Add(customerPlus, new SpcfDynamicPropertyDefinition("Phone"));
+            Customer customer = new Customer("Ada");
+            customer.SetProperty(customerPhone, "555");
+            mRepository.Save(customer);
             SpcfDynamicEntityType contactType = new SpcfDynamicEntityType("Contact", "Crm", 1);
             SpcfDynamicPropertyDefinition name = Model.Add(contactType, new SpcfDynamicPropertyDefinition("Name"));
             SpcfDynamicPropertyDefinition phone = Model.Add(contactType, new SpcfDynamicPropertyDefinition("Phone"));
-            mRepository.Save(contactType);
+            SpcfDynamicPropertyDefinition email = Model.Add(contactType, new SpcfDynamicPropertyDefinition("Email"));
+            mRepository.Save(new[] { customerPlus, contactType });
 
             SpcfEntity byName = mRepository.CopyToEntityType<SpcfEntity>(customer.Id, null, "Contact", "Crm", 1);
             SpcfEntity byType = mRepository.CopyToEntityType<SpcfEntity>(customer.Id, contactType, null, null, 0);
 
             Assert.Equal("Ada", byName.GetProperty(name));
-            Assert.Null(byName.GetProperty(phone));
+            Assert.Equal("555", byName.GetProperty(phone));
+            Assert.Null(byName.GetProperty(email));
             Assert.Same(contactType, byType.EntityInfo.Definition);
             Assert.Equal(new[] { byName, byType }, mRepository.FindEager<SpcfEntity>(contactType));
         }

@@ -44,6 +44,8 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository.Tests
 
             Assert.Same(note, saved);
             Assert.False(order.EntityInfo.IsNew());
+            Assert.False(note.EntityInfo.IsNew());
+            Assert.Equal(1, mRepository.Count(typeof(OrderNote)));
             Assert.Same(order, mRepository.FindByIdLazy<Order>(typeof(Order), order.Id));
         }
 
