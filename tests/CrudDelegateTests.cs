@@ -112,17 +112,35 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository.Tests
         }
 
         [Fact]
-        public void DynamicTypeGoesToCreateAndDeleteGoesToDelete()
+        public void DynamicTypeGoesToCreateThenUpdateAndDeletesGoToDeleteOneByOne()
         {
-            Customer customer = mRepository.Save(new Customer("Ada"));
+            Customer ada = mRepository.Save(new Customer("Ada"));
+            Customer bob = mRepository.Save(new Customer("Bob"));
             SpcfRepository.InitializeCrudDelegate(mDelegate);
 
             SpcfDynamicEntityType ratingType = mRepository.Save(Model.NewRatingType());
-            mRepository.Delete(customer);
+            mRepository.Save(ratingType);
+            mRepository.Delete(ada);
+            mRepository.Delete(new[] { ada, bob });
 
             Assert.False(ratingType.EntityInfo.IsNew());
-            Assert.Equal(new[] { "Create SpcfDynamicEntityType", "Delete Customer" }, mDelegate.Calls);
-            Assert.Equal(1, mRepository.Count(typeof(Customer)));
+            Assert.Equal(new[] { "Create SpcfDynamicEntityType", "Update SpcfDynamicEntityType", "Delete Customer", "Delete Customer",
+                "Delete Customer" }, mDelegate.Calls);
+            Assert.Equal(2, mRepository.Count(typeof(Customer)));
+        }
+
+        [Fact]
+        public void FreestandingDynamicEntityIsSavedAndDeletedByTheEntityService()
+        {
+            SpcfDynamicEntityType ratingType = mRepository.Save(Model.NewRatingType());
+            SpcfRepository.InitializeCrudDelegate(mDelegate);
+
+            SpcfEntity rating = mRepository.Save(Model.NewRating(ratingType, 5));
+            Assert.Same(rating, mRepository.FindByIdEager<SpcfEntity>(ratingType, rating.Id));
+            mRepository.Delete(rating);
+
+            Assert.Null(mRepository.FindByIdEager<SpcfEntity>(ratingType, rating.Id));
+            Assert.Empty(mDelegate.Calls);
         }
     }
 }

@@ -56,10 +56,11 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository.Tests
         [Fact]
         public void DeleteSeveralRefusesANewEntity()
         {
-            Customer saved = mRepository.Save(new Customer("Ada"));
+            SpcfDynamicEntityType ratingType = mRepository.Save(Model.NewRatingType());
+            SpcfEntity saved = mRepository.Save(Model.NewRating(ratingType, 1));
 
-            Assert.Throws<SpcfInvalidOperationException>(() => mRepository.Delete(new[] { saved, new Customer("Bob") }));
-            Assert.Equal(1, mRepository.Count(typeof(Customer)));
+            Assert.Throws<SpcfInvalidOperationException>(() => mRepository.Delete(new[] { saved, Model.NewRating(ratingType, 2) }));
+            Assert.Equal(new[] { saved }, mRepository.FindEager<SpcfEntity>(ratingType));
         }
 
         [Fact]

@@ -44,16 +44,6 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository.Tests
         }
 
         [Fact]
-        public void FindByIdAnswersDynamicTypeAndDynamicPropertyFromTheMetadata()
-        {
-            SpcfDynamicEntityType ratingType = mRepository.Save(Model.NewRatingType());
-            SpcfAbstractPropertyDefinition score = ratingType.PropertyDefinitions.GetItem(0);
-
-            Assert.Same(ratingType, mRepository.FindByIdLazy<SpcfEntity>(typeof(SpcfEntity), ratingType.Id));
-            Assert.Same(score, mRepository.FindByIdEager<SpcfEntity>(typeof(SpcfDynamicPropertyDefinition), score.Id));
-        }
-
-        [Fact]
         public void FindManyInEachFormAndCount()
         {
             Order order = SavedOrder();

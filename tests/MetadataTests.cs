@@ -1,3 +1,5 @@
+using Intuit.Jalrato.Foundations.Component.Factory;
+using Intuit.Jalrato.Foundations.Stubs;
 using Intuit.Jalrato.Foundations.Subsystem.DataAccess.Entity;
 using Xunit;
 
@@ -26,7 +28,8 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository.Tests
             SpcfDynamicEntityType plus2 = new SpcfDynamicEntityType("PersonPlus", "Crm", 2) { CustomizedType = sPerson };
             SpcfDynamicPropertyDefinition nickname2 = Model.Add(plus2, new SpcfDynamicPropertyDefinition("Nickname"));
             SpcfDynamicEntityType survey = new SpcfDynamicEntityType("Survey", "Feedback", 1) { SpecializedType = sParty };
-            mRepository.Save(new[] { plus1, plus2, survey });
+            SpcfDynamicEntityType hrPlus = new SpcfDynamicEntityType("PersonPlus", "Hr", 3);
+            mRepository.Save(new[] { plus1, plus2, survey, hrPlus });
 
             Assert.True(metadata.IsMetadataInitialized());
             Assert.Same(sPerson, metadata.GetEntityType(typeof(Customer)));
@@ -35,7 +38,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository.Tests
             Assert.Same(sContact, metadata.GetPropertyDefinition(sContact.Id));
             Assert.Same(plus1, metadata.GetDynamicEntityType("PersonPlus", "Crm", 1));
             Assert.Same(plus2, metadata.GetDynamicEntityType("PersonPlus", "Crm"));
-            Assert.Same(plus2, metadata.GetDynamicEntityType("PersonPlus"));
+            Assert.Same(hrPlus, metadata.GetDynamicEntityType("PersonPlus"));
             Assert.Equal(new[] { plus1 }, metadata.GetDynamicEntityTypes("Crm", 1));
             Assert.Equal(new[] { plus2 }, metadata.GetDynamicEntityTypes("Crm"));
             Assert.Equal(2, metadata.GetCurrentVersion("Crm"));
@@ -61,7 +64,10 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository.Tests
             Assert.False(metadata.RequiresDynamicPersistence(sCompany));
 
             Assert.Equal(new[] { sPerson, sCompany, sPersonExtra, sPersonAudit }, retrieval.StaticEntityTypesFromPersistence);
-            Assert.Equal(new[] { plus1, plus2, survey }, retrieval.DynamicEntityTypesFromPersistence);
+            Assert.Equal(new[] { plus1, plus2, survey, hrPlus }, retrieval.DynamicEntityTypesFromPersistence);
+
+            SpcfComponentFactory.Instance.RegisterComponent("EntityService", new InMemoryEntityService());
+            Assert.False(metadata.IsMetadataInitialized());
         }
     }
 
