@@ -94,7 +94,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 			mIsDebugEnabled = mLogger.IsDebugEnabled();
 			if (mIsDebugEnabled)
 			{
-				PrintEntitiesToResolve();
+				mLogger.Debug("Entities to resolve: " + PrintEntitiesToResolve());
 			}
 		}
 
@@ -141,7 +141,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 			
 			if (mIsDebugEnabled)
 			{
-				PrintEntitiesToResolve();
+				mLogger.Debug("Entities to resolve: " + PrintEntitiesToResolve());
 			}
 		}
 		
@@ -652,7 +652,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 		/// </returns>
 		public virtual SpcfCollection<string> GetResolvedNew(SpcfRepository.Operation operationName)
 		{
-			if (!IsGraphResolved())
+			if (mOperationName != operationName || !IsGraphResolved())
 			{
 				Resolve(operationName);
 			}
@@ -677,7 +677,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 		/// </returns>
 		public virtual SpcfCollection<string> GetResolvedUpdated(SpcfRepository.Operation operationName)
 		{
-			if (!IsGraphResolved())
+			if (mOperationName != operationName || !IsGraphResolved())
 			{
 				Resolve(operationName);
 			}
@@ -702,7 +702,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 		/// </returns>
 		public virtual SpcfEntity[] GetResolvedAll(SpcfRepository.Operation operationName)
 		{
-			if (!IsGraphResolved())
+			if (mOperationName != operationName || !IsGraphResolved())
 			{
 				Resolve(operationName);
 			}

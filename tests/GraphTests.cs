@@ -35,8 +35,9 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository.Tests
             Order order = SavedOrder();
             Customer customer = (Customer)order.GetProperty(Model.OrderCustomer);
 
-            Assert.Equal(new SpcfEntity[] { order, customer },
-                new SpcfObjectGraphResolver(order).GetResolvedAll(SpcfRepository.DeleteOperation));
+            SpcfObjectGraphResolver graph = new SpcfObjectGraphResolver(order);
+            Assert.Empty(graph.GetResolvedAll(SpcfRepository.SaveOperation));
+            Assert.Equal(new SpcfEntity[] { order, customer }, graph.GetResolvedAll(SpcfRepository.DeleteOperation));
 
             order.AddLine("paper");
             order.SetProperty(Model.OrderCustomer, new Customer("Bob"));
