@@ -130,9 +130,11 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository.Tests
         }
 
         [Fact]
-        public void FreestandingDynamicEntityIsSavedAndDeletedByTheEntityService()
+        public void FreestandingDynamicEntityIsSavedAndDeletedByTheEntityServiceACustomizingOneByTheDelegate()
         {
             SpcfDynamicEntityType ratingType = mRepository.Save(Model.NewRatingType());
+            SpcfDynamicEntityType customerPlus = mRepository.Save(
+                new SpcfDynamicEntityType("CustomerPlus", "Crm", 1) { CustomizedType = Model.CustomerType });
             SpcfRepository.InitializeCrudDelegate(mDelegate);
 
             SpcfEntity rating = mRepository.Save(Model.NewRating(ratingType, 5));
@@ -141,6 +143,9 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository.Tests
 
             Assert.Null(mRepository.FindByIdEager<SpcfEntity>(ratingType, rating.Id));
             Assert.Empty(mDelegate.Calls);
+
+            mRepository.Save(new SpcfEntity(customerPlus));
+            Assert.Equal(new[] { "Create CustomerPlus" }, mDelegate.Calls);
         }
     }
 }

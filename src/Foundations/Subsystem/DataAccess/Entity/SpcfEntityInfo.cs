@@ -96,11 +96,12 @@ namespace Intuit.Jalrato.Foundations.Subsystem.DataAccess.Entity
         }
 
         /// <summary>
-        /// True when the entity's type is a dynamic type.
+        /// True when the entity's type is a dynamic type that customizes no static type.
         /// </summary>
         public bool IsFreestandingDynamicEntity()
         {
-            return mDefinition is SpcfDynamicEntityType;
+            SpcfDynamicEntityType dynamicType = mDefinition as SpcfDynamicEntityType;
+            return dynamicType != null && dynamicType.CustomizedType == null;
         }
 
         internal void MarkDirty()
