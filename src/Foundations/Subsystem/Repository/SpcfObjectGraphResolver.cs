@@ -183,13 +183,13 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 			SpcfEntity entityToRecord = DetermineEntityToRecord(entity, depth);
 			if (entityToRecord != null) // If not extended or composition-child then record entity
 			{
-				if (mOperationName.Value() == 1)
+				if (mOperationName.Value() == SpcfRepository.Operation.Save)
 				{
 					VisitEntityForSave(entityToRecord, depth);
 				}
 				else 
 				{
-					if (mOperationName.Value() == 2)
+					if (mOperationName.Value() == SpcfRepository.Operation.Delete)
 					{				
 						VisitEntityForDelete(entityToRecord, depth);
 					}
@@ -592,7 +592,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 				return isResolved;
 			}
 			
-			if (mOperationName.Value() == 1) 
+			if (mOperationName.Value() == SpcfRepository.Operation.Save) 
 			{
 				if (mSaveEntityBuckets == null) 
 				{
@@ -603,7 +603,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 					isResolved = true;
 				}
 			}
-			if (mOperationName.Value() == 2) 
+			if (mOperationName.Value() == SpcfRepository.Operation.Delete) 
 			{
 				if (mDeleteEntityBuckets == null) 
 				{
@@ -731,13 +731,13 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 				reportEntityState = "UNCHANGED";
 				if (entity.EntityInfo.IsNew())
 				{
-					reportEntityState = string.Copy("NEW");
+					reportEntityState = "NEW";
 				}
 				if (entity.EntityInfo.IsDirty())
 				{
 					if (reportEntityState.Equals("UNCHANGED")) 
 					{
-						reportEntityState = string.Copy("UPDATED"); 
+						reportEntityState = "UPDATED"; 
 					} 
 					else
 					{
@@ -748,7 +748,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 				{
 					if (reportEntityState.Equals("UNCHANGED")) 
 					{
-						reportEntityState = string.Copy("UPDATED IN SCOPE"); 
+						reportEntityState = "UPDATED IN SCOPE"; 
 					} 
 					else 
 					{
@@ -773,11 +773,11 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 			{
 				ISpcfIterator<SpcfPair<SpcfEntityType, SpcfHashMap<string, SpcfEntity>>> entityByTypeIterator = null;
 				
-				if (mOperationName.Value() == 1)
+				if (mOperationName.Value() == SpcfRepository.Operation.Save)
 				{
 					entityByTypeIterator = mSaveEntityBuckets.Iterator;							
 				}
-				if (mOperationName.Value() == 2)
+				if (mOperationName.Value() == SpcfRepository.Operation.Delete)
 				{
 					entityByTypeIterator = mDeleteEntityBuckets.Iterator;							
 				}

@@ -1904,17 +1904,16 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
         /// <returns>State of the given entity.</returns>
         private string ReportEntityState(SpcfEntity entity)
         {
-            String state = "";
-            state = "UNCHANGED";
+            String state = "UNCHANGED";
             if (entity.EntityInfo.IsNew())
             {
-                state = String.Copy("NEW");
+                state = "NEW";
             }
             if (entity.EntityInfo.IsDirty())
             {
                 if (state.Equals("UNCHANGED"))
                 {
-                    state = String.Copy("UPDATED");
+                    state = "UPDATED";
                 }
                 else
                 {
@@ -1925,7 +1924,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
             {
                 if (state.Equals("UNCHANGED"))
                 {
-                    state = String.Copy("UPDATED IN SCOPE");
+                    state = "UPDATED IN SCOPE";
                 }
                 else
                 {
