@@ -250,11 +250,11 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
                         createRequested = true;
                         entities = CrudDelegate.Create(entityArray);
                     }
-                    savedEntity = (SpcfEntity)entities[0];
+                    savedEntity = entities[0];
                 }
                 else
                 {
-                    savedEntity = (SpcfEntity)CrudDelegate.Update(entityArray)[0];
+                    savedEntity = CrudDelegate.Update(entityArray)[0];
                 }
 
                 if (Logger.IsDebugEnabled())
@@ -303,7 +303,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
              */
             if (isExtensionType)
             {
-                savedEntity = (SpcfEntity)savedEntity.GetExtension(GetActualType(entity));
+                savedEntity = savedEntity.GetExtension(GetActualType(entity));
             }
 
             /*
@@ -350,8 +350,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
                 SpcfEntity[] entities = entityService.Save<SpcfDynamicEntityType>(dynamicEntityTypes);
                 for (int i = 0; i < entities.Length; ++i)
                 {
-                    SpcfDynamicEntityType toAdd = (SpcfDynamicEntityType)SpcfSystem.CastToObject(entities[i]);
-                    savedDynamicEntities[i] = toAdd;
+                    savedDynamicEntities[i] = (SpcfDynamicEntityType)SpcfSystem.CastToObject(entities[i]);
                 }
             }
             else
@@ -364,21 +363,21 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
                 // Partition entities to create or update
                 int createCount = 0;
                 int updateCount = 0;
-                int i2;
-                for (i2 = 0; i2 < dynamicEntityTypes.Length; ++i2)
+                int i;
+                for (i = 0; i < dynamicEntityTypes.Length; ++i)
                 {
-                    if (dynamicEntityTypes[i2].EntityInfo.IsNew())
+                    if (dynamicEntityTypes[i].EntityInfo.IsNew())
                     {
-                        createEntities[createCount] = dynamicEntityTypes[i2];
+                        createEntities[createCount] = dynamicEntityTypes[i];
 
-                        isCreated[i2] = true;
+                        isCreated[i] = true;
                         ++createCount;
                     }
                     else
                     {
-                        updateEntities[updateCount] = dynamicEntityTypes[i2];
+                        updateEntities[updateCount] = dynamicEntityTypes[i];
 
-                        isCreated[i2] = false;
+                        isCreated[i] = false;
                         ++updateCount;
                     }
                 }
@@ -400,16 +399,16 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
                 // Organize returned result
                 createCount = 0;
                 updateCount = 0;
-                for (i2 = 0; i2 < dynamicEntityTypes.Length; ++i2)
+                for (i = 0; i < dynamicEntityTypes.Length; ++i)
                 {
-                    if (isCreated[i2])
+                    if (isCreated[i])
                     {
-                        savedDynamicEntities[i2] = (SpcfDynamicEntityType)SpcfSystem.CastToObject(createdEntities[createCount]);
+                        savedDynamicEntities[i] = (SpcfDynamicEntityType)SpcfSystem.CastToObject(createdEntities[createCount]);
                         ++createCount;
                     }
                     else
                     {
-                        savedDynamicEntities[i2] = (SpcfDynamicEntityType)SpcfSystem.CastToObject(
+                        savedDynamicEntities[i] = (SpcfDynamicEntityType)SpcfSystem.CastToObject(
                             updatedEntities[updateCount]);
                         ++updateCount;
                     }
@@ -429,7 +428,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
             SpcfParamValidator.CheckIsNotNull(entity, "entity",
                 0, 0, SpcfArchitectureModuleEnum.DataAccess.Id);
 
-            SpcfEntity inEntity = (SpcfEntity)entity;
+            SpcfEntity inEntity = entity;
             T outEntity = default(T);
 
             ISpcfTransactionManager txnMgr = TransactionManager;
@@ -446,7 +445,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
                 if (inEntity.EntityInfo.IsFreestandingDynamicEntity())
                 {
                     // [Ticket# 775319] Do not use locally stored metadata - get it freshly from the persistence layer.
-                    outEntity = EntityService.Save<T>((T)(object)inEntity);
+                    outEntity = EntityService.Save<T>((T)inEntity);
                 }
                 else
                 {
@@ -465,7 +464,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
                     else
                     {
                         // populate the return final entity whether it was supplied or not...
-                        outEntity = (T)(object)SaveOne(inEntity, inEntity.EntityInfo.IsNew(), true);
+                        outEntity = (T)SaveOne(inEntity, inEntity.EntityInfo.IsNew(), true);
                     }
                 }
                 txnMgr.Commit();
@@ -518,14 +517,14 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 
             // examine closure of inputs in static sense; skip updating dynamic values if they are not dirty
             SpcfObjectGraphResolver graphResolver = new SpcfObjectGraphResolver(
-                (SpcfEntity[])(object)entities);
+                entities);
 
             SpcfArrayList<SpcfPair<bool, SpcfEntity>> pairList = graphResolver.PrunedInitialEntities;
             int count = 0;
 
             foreach (SpcfPair<bool, SpcfEntity> pair in pairList)
             {
-                if (Convert.ToBoolean(pair.KeyItem))
+                if (pair.KeyItem)
                 {
                     throw new SpcfInvalidOperationException("Unable to save duplicate occurrence of an Entity found in object graph closure of supplied Entity["
                         + count + "].");
@@ -538,7 +537,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
                     {
                         convertedDynamicEntityList = SpcfHashMap<object, object>.CreateInstance<int, T>();
                     }
-                    convertedDynamicEntityList.Add(count, (T)(object)SpcfSystem.CastToObject(
+                    convertedDynamicEntityList.Add(count, (T)SpcfSystem.CastToObject(
                         GetActualObject(value)));
                 }
                 else if (value.EntityInfo.IsFreestandingDynamicEntity())
@@ -547,7 +546,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
                     {
                         convertedFreestandingDynamicEntityList = SpcfHashMap<object, object>.CreateInstance<int, T>();
                     }
-                    convertedFreestandingDynamicEntityList.Add(count, (T)(object)SpcfSystem.CastToObject(value));
+                    convertedFreestandingDynamicEntityList.Add(count, (T)SpcfSystem.CastToObject(value));
                 }
                 else
                 {
@@ -555,7 +554,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
                     {
                         convertedStaticEntityList = SpcfHashMap<object, object>.CreateInstance<int, T>();
                     }
-                    convertedStaticEntityList.Add(count, (T)(object)SpcfSystem.CastToObject(value));
+                    convertedStaticEntityList.Add(count, (T)SpcfSystem.CastToObject(value));
                 }
                 ++count;
             }
@@ -569,11 +568,11 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
                 if (convertedStaticEntityList != null)
                 {
                     outArray = SpcfEntityArrayConstructor.ConstructArrayOfEntities<T>(entities.Length);
-                    for (int i3 = 0; i3 < entities.Length; ++i3)
+                    for (int i = 0; i < entities.Length; ++i)
                     {
-                        if (convertedStaticEntityList.ContainsKey(i3))
+                        if (convertedStaticEntityList.ContainsKey(i))
                         {
-                            SpcfEntity soe = (SpcfEntity)convertedStaticEntityList.GetItem(i3);
+                            SpcfEntity soe = convertedStaticEntityList.GetItem(i);
 
                             SpcfEntity savedSoe = SaveOne(soe, soe.EntityInfo.IsNew(), true);
                             if(Logger.IsDebugEnabled())
@@ -584,7 +583,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
                                     + "] Version=[" + savedSoe.Version + "] Id=[" + savedSoe.Id + "]");
 
                             }
-                            outArray[i3] = (T)(object)SpcfSystem.CastToObject(savedSoe);
+                            outArray[i] = (T)SpcfSystem.CastToObject(savedSoe);
                         }
                     }
                 }
@@ -618,14 +617,14 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
                         }
 
                         // one or more of the free standing dynamic entities are static
-                        for (int i2 = 0; i2 < entities.Length; ++i2)
+                        for (int i = 0; i < entities.Length; ++i)
                         {
-                            if (convertedFreestandingDynamicEntityList.ContainsKey(i2))
+                            if (convertedFreestandingDynamicEntityList.ContainsKey(i))
                             {
-                                SpcfEntity dfd = (SpcfEntity)convertedFreestandingDynamicEntityList.GetItem(i2);
+                                SpcfEntity dfd = convertedFreestandingDynamicEntityList.GetItem(i);
 
                                 // [Ticket# 775319] Do not use locally stored metadata - get it freshly from the persistence layer.
-                                SpcfEntity savedDfd = (SpcfEntity)EntityService.Save<T>((T)(object)dfd);
+                                SpcfEntity savedDfd = EntityService.Save<T>((T)dfd);
                                 if (Logger.IsDebugEnabled())
                                 {
                                     Logger.Debug(" save(T[]) Input FD Entity [" + dfd.EntityInfo.Definition.TypeName()
@@ -634,7 +633,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
                                         + "] Version=[" + savedDfd.Version + "] Id=[" + savedDfd.Id + "]");
 
                                 }
-                                outArray[i2] = (T)(object)SpcfSystem.CastToObject(savedDfd);
+                                outArray[i] = (T)SpcfSystem.CastToObject(savedDfd);
                             }
                         }
                     }
@@ -669,50 +668,50 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
                         }
 
                         // one or more of the dynamic entities are static
-                        int count2 = 0;
+                        int dynIndex = 0;
                         for (int i = 0; i < entities.Length; ++i)
                         {
                             if (convertedDynamicEntityList.ContainsKey(i)) // you have a mix of dynamic and static entities
                             { // you need this to determine which are dynamic and pass along to appropriate "store" for
                                 // dynamicEntityArray
-                                dynList[count2] = (SpcfDynamicEntityType)SpcfSystem.CastToObject(
+                                dynList[dynIndex] = (SpcfDynamicEntityType)SpcfSystem.CastToObject(
                                     convertedDynamicEntityList.GetItem(i));
-                                ++count2;
+                                ++dynIndex;
                             }
                         }
                         T[] dynListResult =
                             (T[])SpcfSystem.CastToObject(Save(dynList));
 
-                        count2 = 0;
+                        dynIndex = 0;
                         for (int i = 0; i < entities.Length; ++i)
                         {
                             if (convertedDynamicEntityList.ContainsKey(i))
                             {
-                                outArray[i] = (T)(object)SpcfSystem.CastToObject(dynListResult[count2]);
-                                ++count2;
+                                outArray[i] = (T)SpcfSystem.CastToObject(dynListResult[dynIndex]);
+                                ++dynIndex;
                             }
                         }
 
                         if (Logger.IsDebugEnabled())
                         {
                             Logger.Info(" save(T[]) Input DynamicEntityType values...");
-                            String debugentities = "";
-                            foreach (SpcfDynamicEntityType dynenties in dynList)
+                            String debugEntities = "";
+                            foreach (SpcfDynamicEntityType dynEntity in dynList)
                             {
-                                debugentities += "   (Type=[" + dynenties.EntityInfo.Definition.TypeName() + "] Id=[" + dynenties.Id +
+                                debugEntities += "   (Type=[" + dynEntity.EntityInfo.Definition.TypeName() + "] Id=[" + dynEntity.Id +
                                     "]) \n                                                      ";
                             }
 
-                            Logger.Info(debugentities);
+                            Logger.Info(debugEntities);
 
                             Logger.Info(" save(T[]) Saved DynamicEntityType values...");
-                            debugentities = "";
-                            foreach (T dynenties in dynListResult)
+                            debugEntities = "";
+                            foreach (T dynEntity in dynListResult)
                             {
-                                debugentities += "   (Type=[" + dynenties.EntityInfo.Definition.TypeName() + "] Id=[" + dynenties.Id +
+                                debugEntities += "   (Type=[" + dynEntity.EntityInfo.Definition.TypeName() + "] Id=[" + dynEntity.Id +
                                     "]) \n                                                      ";
                             }
-                            Logger.Info(debugentities);
+                            Logger.Info(debugEntities);
                        }
                     }
                 }
@@ -858,7 +857,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
             int freeStandingDynEntities = 0;
             foreach (T entityTemp in entities)
             {
-                SpcfEntity entity = (SpcfEntity)entityTemp;
+                SpcfEntity entity = entityTemp;
 
                 if (entity != null)
                 {
@@ -889,7 +888,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
                     txnMgr.Begin();
                     // Repository will capture all instances from object-graph for exception handling and entity service calls
                     SpcfObjectGraphResolver graphResolver = new SpcfObjectGraphResolver(
-                        (SpcfEntity[])(object)entities);
+                        entities);
                     SpcfArrayList<SpcfPair<bool, SpcfEntity>> graphEntities = graphResolver.PrunedInitialEntities;
 
                     // seabass does not have composition support yet - no synchronization required
@@ -942,8 +941,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
             try
             {
                 txnMgr.Begin();
-                ISpcfEntityService tempService = EntityService;
-                returnEntity = tempService.FindByIdLazy<T>(c, id);
+                returnEntity = EntityService.FindByIdLazy<T>(c, id);
                 txnMgr.Commit();
                 if(returnEntity is SpcfDynamicEntityType)
                 {
@@ -982,8 +980,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
             try
             {
                 txnMgr.Begin();
-                ISpcfEntityService tempService = EntityService;
-                returnEntity = tempService.FindByIdLazy<T>(c, id, paths);
+                returnEntity = EntityService.FindByIdLazy<T>(c, id, paths);
                 txnMgr.Commit();
                 if (returnEntity is SpcfDynamicEntityType)
                 {
@@ -1022,8 +1019,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
             try
             {
                 txnMgr.Begin();
-                ISpcfEntityService tempService = EntityService;
-                returnEntity = tempService.FindByIdLazy<T>(c, id, dynamicValuesLoadMode, paths);
+                returnEntity = EntityService.FindByIdLazy<T>(c, id, dynamicValuesLoadMode, paths);
                 txnMgr.Commit();
                 if (returnEntity is SpcfDynamicEntityType)
                 {
@@ -1058,9 +1054,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
             try
             {
                 txnMgr.Begin();
-                ISpcfEntityService tempService = EntityService;
-
-                returnCollection = tempService.FindLazy<T>(c);
+                returnCollection = EntityService.FindLazy<T>(c);
                 txnMgr.Commit();
             }
             catch (Exception e)
@@ -1093,8 +1087,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
             try
             {
                 txnMgr.Begin();
-                ISpcfEntityService tempService = EntityService;
-                returnCollection = tempService.FindLazy<T>(c, paths);
+                returnCollection = EntityService.FindLazy<T>(c, paths);
                 txnMgr.Commit();
             }
             catch (Exception e)
@@ -1656,10 +1649,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
                 Exception ie = c.InnerException;
                 if (ie != null)
                 {
-                    if (ie != null)
-                    {
-                        c = ie;
-                    }
+                    c = ie;
                 }
             }
 
@@ -1731,27 +1721,27 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
         private SpcfEntity GetRootCompositionParent(SpcfEntity candidateChild)
         {
             bool foundRoot = false;
-            SpcfEntity rootComparisonParent = null;
+            SpcfEntity rootCompositionParent = null;
 
             SpcfEntity iteratorEntity = candidateChild;
             while (!foundRoot)
             {
-                rootComparisonParent = GetImmediateParent(iteratorEntity);
-                if (rootComparisonParent == null)
+                rootCompositionParent = GetImmediateParent(iteratorEntity);
+                if (rootCompositionParent == null)
                 {
                     foundRoot = true;
-                    rootComparisonParent = iteratorEntity;
+                    rootCompositionParent = iteratorEntity;
                     continue;
                 }
 
                 // Go up to the parent.
-                iteratorEntity = rootComparisonParent;
+                iteratorEntity = rootCompositionParent;
             }
-            if (rootComparisonParent == null)
+            if (rootCompositionParent == null)
             {
-                rootComparisonParent = candidateChild;
+                rootCompositionParent = candidateChild;
             }
-            return rootComparisonParent;
+            return rootCompositionParent;
         }
 
         /// <summary>
