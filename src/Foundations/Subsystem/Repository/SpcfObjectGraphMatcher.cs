@@ -126,29 +126,29 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository {
         /// <param name="entity"> The entity being visited. </param>
         /// <param name="depth"> Control parameter for indenting debugging log-messages. </param>
 		public virtual void VisitEntity( SpcfEntity entity, int depth ){
-			SpcfAbstractPropertyDefinition	compositParentPropertyDefinition = (SpcfAbstractPropertyDefinition) ((SpcfAbstractEntityType) entity.EntityInfo.Definition).CompositionParentPropertyDefinition;
-			if( (compositParentPropertyDefinition == null) && (! ((SpcfAbstractEntityType) entity.EntityInfo.Definition).IsExtension()) && entity.Id != null ){
+			SpcfAbstractPropertyDefinition	compositionParentPropertyDefinition = entity.EntityInfo.Definition.CompositionParentPropertyDefinition;
+			if( (compositionParentPropertyDefinition == null) && (! entity.EntityInfo.Definition.IsExtension()) && entity.Id != null ){
 				mEntityIdsVisited.Add( entity.Id.ToString(), entity );
 			}
 			
-			if ( !((SpcfAbstractEntityType) entity.EntityInfo.Definition).IsExtension() ){
+			if ( !entity.EntityInfo.Definition.IsExtension() ){
 				if ( entity.EntityInfo.IsNew() ){
 					mNewEntities.Add( entity );
 				}
 
 				mEntityTempIdsVisited.Add( entity.TempId, entity );
 
-				SpcfArrayList<SpcfEntity> entityIdList = mEntitiesByClass.GetItem( GetActualType(entity) );
-				if ( entityIdList == null ){
-					entityIdList = SpcfArrayList<Object>.CreateInstance<SpcfEntity>();
-					mEntitiesByClass.Add( GetActualType(entity), entityIdList );
+				SpcfArrayList<SpcfEntity> entityList = mEntitiesByClass.GetItem( GetActualType(entity) );
+				if ( entityList == null ){
+					entityList = SpcfArrayList<Object>.CreateInstance<SpcfEntity>();
+					mEntitiesByClass.Add( GetActualType(entity), entityList );
 				}
-				entityIdList.Add( entity );
+				entityList.Add( entity );
 				
 				if ( mIsDebugEnabled ){
-					if ( compositParentPropertyDefinition != null ){
-						mEntitiesByClass.Add( GetActualType(entity), entityIdList );
-						Debug( depth, "Visiting Composition Child Entity [" + ((SpcfAbstractEntityType) entity.EntityInfo.Definition).TypeName() + " Id=["+ entity.Id +"]");
+					if ( compositionParentPropertyDefinition != null ){
+						mEntitiesByClass.Add( GetActualType(entity), entityList );
+						Debug( depth, "Visiting Composition Child Entity [" + entity.EntityInfo.Definition.TypeName() + " Id=["+ entity.Id +"]");
 					}
 				}
 			}
@@ -180,7 +180,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository {
         /// <param name="propertyValue"> The value of the property being visited. </param>
 		public virtual void ValidateProperty( SpcfEntity owningEntity, SpcfAbstractPropertyDefinition propertyDefinition, Object propertyValue ){
 			if ( mIsDebugEnabled ){
-				Debug( 4, "Validate Property: [" + (propertyDefinition == null ? "<null>" : propertyDefinition.Name) + "] is "+ (propertyValue == null ? "<null>" : "populated")+ " owned by Entity [" + ((SpcfAbstractEntityType) owningEntity.EntityInfo.Definition).TypeName() + "]");
+				Debug( 4, "Validate Property: [" + (propertyDefinition == null ? "<null>" : propertyDefinition.Name) + "] is "+ (propertyValue == null ? "<null>" : "populated")+ " owned by Entity [" + owningEntity.EntityInfo.Definition.TypeName() + "]");
 			}
 		}
 		
@@ -194,7 +194,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository {
         /// <param name="depth"> Control parameter for indenting debugging log-messages. </param>
 		public virtual void VisitProperty( SpcfEntity owningEntity, SpcfAbstractPropertyDefinition abstractPropertyDefinition, Object propertyValue, int depth ){
 			if ( mIsDebugEnabled ){
-				Debug( depth, "Visit Property: owning Entity: '" + ((SpcfAbstractEntityType) owningEntity.EntityInfo.Definition).TypeName() + "', Property: '" + abstractPropertyDefinition.Name + "', Property Value: '" + (propertyValue == null ? "<null>" : propertyValue.ToString()) + "'.");
+				Debug( depth, "Visit Property: owning Entity: '" + owningEntity.EntityInfo.Definition.TypeName() + "', Property: '" + abstractPropertyDefinition.Name + "', Property Value: '" + (propertyValue == null ? "<null>" : propertyValue.ToString()) + "'.");
 			}
 		}
 		
@@ -211,18 +211,18 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository {
 				mEntityToVisit.Visit( this, true);
 				mIsGraphVisited = true;
 			}
-			SpcfArrayList<SpcfEntity> entityIdList = mEntitiesByClass.GetItem( classToMatch );
+			SpcfArrayList<SpcfEntity> entityList = mEntitiesByClass.GetItem( classToMatch );
 			if ( mIsDebugEnabled ){
-				if ( entityIdList != null ){
-					foreach( SpcfEntity entity in entityIdList ){
-						mLogger.Debug("MATCHED : '" + ((SpcfAbstractEntityType) entity.EntityInfo.Definition).TypeName() + " TempId=[" +entity.TempId + "]Id=["+entity.Id+"]");
+				if ( entityList != null ){
+					foreach( SpcfEntity entity in entityList ){
+						mLogger.Debug("MATCHED : '" + entity.EntityInfo.Definition.TypeName() + " TempId=[" +entity.TempId + "]Id=["+entity.Id+"]");
 					}
 				}
 				else{
 					mLogger.Debug("NO MATCHES : Of Class[" + SpcfClass.GetFullName(classToMatch) + "]");
 				}
 			}
-			return entityIdList;
+			return entityList;
 		}
 		
         /// <summary> 
@@ -238,14 +238,14 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository {
 				mIsGraphVisited = true;
 			}
 			if ( mIsDebugEnabled ){
-				Debug( 0, "getVisitedEntityById(" + id + ") : For Entity [" + ((SpcfAbstractEntityType) mEntityToVisit.EntityInfo.Definition).TypeName() + "] Id=["+ mEntityToVisit.Id + "]");
+				Debug( 0, "getVisitedEntityById(" + id + ") : For Entity [" + mEntityToVisit.EntityInfo.Definition.TypeName() + "] Id=["+ mEntityToVisit.Id + "]");
 				ISpcfIterator<SpcfPair<String, SpcfEntity>> mapIterator = mEntityIdsVisited.Iterator;
 				while( mapIterator.HasNext() ){
 					SpcfPair<String, SpcfEntity> pair = mapIterator.Next();
-					Debug( 4, "ENCOUNTERED IDs: '" + ((SpcfAbstractEntityType) pair.ValueItem.EntityInfo.Definition).TypeName() + " Id Key=[" +pair.KeyItem + "]");
+					Debug( 4, "ENCOUNTERED IDs: '" + pair.ValueItem.EntityInfo.Definition.TypeName() + " Id Key=[" +pair.KeyItem + "]");
 				}
 				if ( mEntityIdsVisited.ContainsKey(id) ){
-					Debug( 4, "RETURNING ID matching requested : [" + ((SpcfAbstractEntityType) mEntityIdsVisited.GetItem(id).EntityInfo.Definition).TypeName() + "] ID=[" + id + "]");
+					Debug( 4, "RETURNING ID matching requested : [" + mEntityIdsVisited.GetItem(id).EntityInfo.Definition.TypeName() + "] ID=[" + id + "]");
 				}
 				else{
 					Debug( 4, "UNABLE TO FIND Entity of ID: [" + id + "]");
@@ -262,17 +262,17 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository {
         /// <param name="entityClassToRetrieve"> Entity class to match. </param>
         /// <returns> Entity collection of all the entities that match the specified class.  Can be <c>null</c>.  </returns>
 		public static SpcfArrayList<SpcfEntity> GetAllEntitiesByClass( SpcfEntity sourceSavedEntity, Type entityClassToRetrieve ){
-			mLogger.Debug("Static getAllEntitiesByClass() : Retrieveing Entity of Class["+ SpcfClass.GetFullName(entityClassToRetrieve) + "] from Entity Type ["+ ((SpcfAbstractEntityType)sourceSavedEntity.EntityInfo.Definition).TypeName() + "] of Class [" + SpcfClass.GetFullName(sourceSavedEntity.GetType()) +"] TempId=[" + sourceSavedEntity.TempId+"]");
-			SpcfArrayList<SpcfEntity> entityIdList = SpcfArrayList<Object>.CreateInstance<SpcfEntity>();
+			mLogger.Debug("Static getAllEntitiesByClass() : Retrieveing Entity of Class["+ SpcfClass.GetFullName(entityClassToRetrieve) + "] from Entity Type ["+ sourceSavedEntity.EntityInfo.Definition.TypeName() + "] of Class [" + SpcfClass.GetFullName(sourceSavedEntity.GetType()) +"] TempId=[" + sourceSavedEntity.TempId+"]");
+			SpcfArrayList<SpcfEntity> entityList = SpcfArrayList<Object>.CreateInstance<SpcfEntity>();
 
 			if(GetActualType(sourceSavedEntity).Equals(entityClassToRetrieve)){
-				mLogger.Debug("    MATCHED : " + ((SpcfAbstractEntityType)sourceSavedEntity.EntityInfo.Definition).TypeName() + " TempId=[" +sourceSavedEntity.TempId + "]Id=["+sourceSavedEntity.Id+"]");
-				entityIdList.Add(sourceSavedEntity);
-				return entityIdList;
+				mLogger.Debug("    MATCHED : " + sourceSavedEntity.EntityInfo.Definition.TypeName() + " TempId=[" +sourceSavedEntity.TempId + "]Id=["+sourceSavedEntity.Id+"]");
+				entityList.Add(sourceSavedEntity);
+				return entityList;
 			}
 			SpcfObjectGraphMatcher graphMatcher = new SpcfObjectGraphMatcher(sourceSavedEntity);
-			entityIdList = graphMatcher.GetEntitiesByClass(entityClassToRetrieve);
-			return entityIdList;
+			entityList = graphMatcher.GetEntitiesByClass(entityClassToRetrieve);
+			return entityList;
 		}
 
         /// <summary> 
@@ -300,7 +300,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository {
         /// <param name="obj"> Entity to get the type from. </param>
         /// <returns> <see cref="System.Type" /> of the entity passed in. </returns>
         private static Type GetActualType(Object obj) {
-            return ((ISpcfProxyInfo) EntityService).GetActualType(obj);
+            return EntityService.GetActualType(obj);
         }
 
         /// <summary> 
@@ -310,7 +310,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository {
         virtual public SpcfArrayList<SpcfEntity> NewEntities {
             get {
 				if ( mIsDebugEnabled ){
-					mLogger.Debug(" Enter getNewEntries() : In object graph of Entity=[" + ((SpcfAbstractEntityType) mEntityToVisit.EntityInfo.Definition).TypeName() + "]");
+					mLogger.Debug(" Enter getNewEntries() : In object graph of Entity=[" + mEntityToVisit.EntityInfo.Definition.TypeName() + "]");
 				}
 				if ( !mIsGraphVisited ){
 					mEntityToVisit.Visit( this, true);
@@ -319,11 +319,11 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository {
 				if ( mIsDebugEnabled ){
 					if ( mNewEntities.Size > 0 ){
 						foreach( SpcfEntity newEntity in mNewEntities ){
-							mLogger.Debug("MATCHED : New Entity " +((SpcfAbstractEntityType) newEntity.EntityInfo.Definition).TypeName() + " TempId=["+newEntity.TempId+"]");
+							mLogger.Debug("MATCHED : New Entity " +newEntity.EntityInfo.Definition.TypeName() + " TempId=["+newEntity.TempId+"]");
 						}
 					}
 					else{
-						mLogger.Debug("NO New Entities in object-graph closure of [" + ((SpcfAbstractEntityType) mEntityToVisit.EntityInfo.Definition).TypeName() + "] Id=[" + mEntityToVisit.Id + "]");
+						mLogger.Debug("NO New Entities in object-graph closure of [" + mEntityToVisit.EntityInfo.Definition.TypeName() + "] Id=[" + mEntityToVisit.Id + "]");
 					}
 				}
 				
@@ -342,11 +342,11 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository {
 					mIsGraphVisited = true;
 				}
 				if ( mIsDebugEnabled ){
-					Debug( 0, "getVisitedEntityTempIds : For Entity [" + ((SpcfAbstractEntityType) mEntityToVisit.EntityInfo.Definition).TypeName() + "] Id=["+ mEntityToVisit.Id + "]");
+					Debug( 0, "getVisitedEntityTempIds : For Entity [" + mEntityToVisit.EntityInfo.Definition.TypeName() + "] Id=["+ mEntityToVisit.Id + "]");
 					ISpcfIterator<SpcfPair<String, SpcfEntity>> mapIterator = mEntityTempIdsVisited.Iterator;
 					while( mapIterator.HasNext() ){
 						SpcfPair<String, SpcfEntity> pair = mapIterator.Next();
-						Debug( 4, "ENCOUNTERED TEMPIds: '" + ((SpcfAbstractEntityType) pair.ValueItem.EntityInfo.Definition).TypeName() + " TempId Key=[" +pair.KeyItem + "]");
+						Debug( 4, "ENCOUNTERED TEMPIds: '" + pair.ValueItem.EntityInfo.Definition.TypeName() + " TempId Key=[" +pair.KeyItem + "]");
 					}
 				}
 				return mEntityTempIdsVisited.KeyList;
@@ -364,11 +364,11 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository {
 					mIsGraphVisited = true;
 				}
 				if ( mIsDebugEnabled ){
-					Debug( 0, "GetVisitedEntities : For Entity [" + ((SpcfAbstractEntityType) mEntityToVisit.EntityInfo.Definition).TypeName()  + " Id=[" + mEntityToVisit.Id + "]");
+					Debug( 0, "GetVisitedEntities : For Entity [" + mEntityToVisit.EntityInfo.Definition.TypeName()  + " Id=[" + mEntityToVisit.Id + "]");
 					ISpcfIterator<SpcfPair<String, SpcfEntity>> mapIterator = mEntityIdsVisited.Iterator;
 					while( mapIterator.HasNext() ){
 						SpcfPair<String, SpcfEntity> pair = mapIterator.Next();
-						Debug( 4, "ENCOUNTERED IDs: '" + ((SpcfAbstractEntityType) pair.ValueItem.EntityInfo.Definition).TypeName() + " Id Key=[" + pair.KeyItem + "]");
+						Debug( 4, "ENCOUNTERED IDs: '" + pair.ValueItem.EntityInfo.Definition.TypeName() + " Id Key=[" + pair.KeyItem + "]");
 					}
 				}
 				return mEntityIdsVisited.ValueList;
