@@ -44,7 +44,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository {
         /// <summary>
         /// Logger for debugging and error reporting.
         /// </summary>
-		private static readonly SpcfLogger mLogger = SpcfLogManager.GetLogger(typeof(SpcfObjectGraphMatcher));
+		private static readonly SpcfLogger sLogger = SpcfLogManager.GetLogger(typeof(SpcfObjectGraphMatcher));
 
         /// <summary>
         /// Flag for whether debugging is enabled (at the time this class is instantiated).
@@ -111,7 +111,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository {
 			mEntityIdsVisited 		= SpcfHashMap<Object, Object>.CreateInstance<String, SpcfEntity>();
 			mEntitiesByClass		= SpcfHashMap<Object, Object>.CreateInstance<Type, SpcfArrayList<SpcfEntity>>();
 			mIsGraphVisited			= false;
-			mIsDebugEnabled			= mLogger.IsDebugEnabled();
+			mIsDebugEnabled			= sLogger.IsDebugEnabled();
 		}
 		
         /// <summary> 
@@ -215,11 +215,11 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository {
 			if ( mIsDebugEnabled ){
 				if ( entityList != null ){
 					foreach( SpcfEntity entity in entityList ){
-						mLogger.Debug("MATCHED : '" + entity.EntityInfo.Definition.TypeName() + " TempId=[" +entity.TempId + "]Id=["+entity.Id+"]");
+						sLogger.Debug("MATCHED : '" + entity.EntityInfo.Definition.TypeName() + " TempId=[" +entity.TempId + "]Id=["+entity.Id+"]");
 					}
 				}
 				else{
-					mLogger.Debug("NO MATCHES : Of Class[" + SpcfClass.GetFullName(classToMatch) + "]");
+					sLogger.Debug("NO MATCHES : Of Class[" + SpcfClass.GetFullName(classToMatch) + "]");
 				}
 			}
 			return entityList;
@@ -262,11 +262,11 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository {
         /// <param name="entityClassToRetrieve"> Entity class to match. </param>
         /// <returns> Entity collection of all the entities that match the specified class.  Can be <c>null</c>.  </returns>
 		public static SpcfArrayList<SpcfEntity> GetAllEntitiesByClass( SpcfEntity sourceSavedEntity, Type entityClassToRetrieve ){
-			mLogger.Debug("Static getAllEntitiesByClass() : Retrieveing Entity of Class["+ SpcfClass.GetFullName(entityClassToRetrieve) + "] from Entity Type ["+ sourceSavedEntity.EntityInfo.Definition.TypeName() + "] of Class [" + SpcfClass.GetFullName(sourceSavedEntity.GetType()) +"] TempId=[" + sourceSavedEntity.TempId+"]");
+			sLogger.Debug("Static getAllEntitiesByClass() : Retrieveing Entity of Class["+ SpcfClass.GetFullName(entityClassToRetrieve) + "] from Entity Type ["+ sourceSavedEntity.EntityInfo.Definition.TypeName() + "] of Class [" + SpcfClass.GetFullName(sourceSavedEntity.GetType()) +"] TempId=[" + sourceSavedEntity.TempId+"]");
 			SpcfArrayList<SpcfEntity> entityList = SpcfArrayList<Object>.CreateInstance<SpcfEntity>();
 
 			if(GetActualType(sourceSavedEntity).Equals(entityClassToRetrieve)){
-				mLogger.Debug("    MATCHED : " + sourceSavedEntity.EntityInfo.Definition.TypeName() + " TempId=[" +sourceSavedEntity.TempId + "]Id=["+sourceSavedEntity.Id+"]");
+				sLogger.Debug("    MATCHED : " + sourceSavedEntity.EntityInfo.Definition.TypeName() + " TempId=[" +sourceSavedEntity.TempId + "]Id=["+sourceSavedEntity.Id+"]");
 				entityList.Add(sourceSavedEntity);
 				return entityList;
 			}
@@ -287,10 +287,10 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository {
 				for( int i = 0; i < indent ; i++ ){	
 					indentString.Append( indentBlock );
 				}
-				mLogger.Info( indentString + " " + message);
+				sLogger.Info( indentString + " " + message);
 			}
 			else{
-				mLogger.Info(" " + message);
+				sLogger.Info(" " + message);
 			}
 		}
 
@@ -310,7 +310,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository {
         virtual public SpcfArrayList<SpcfEntity> NewEntities {
             get {
 				if ( mIsDebugEnabled ){
-					mLogger.Debug(" Enter getNewEntries() : In object graph of Entity=[" + mEntityToVisit.EntityInfo.Definition.TypeName() + "]");
+					sLogger.Debug(" Enter getNewEntries() : In object graph of Entity=[" + mEntityToVisit.EntityInfo.Definition.TypeName() + "]");
 				}
 				if ( !mIsGraphVisited ){
 					mEntityToVisit.Visit( this, true);
@@ -319,11 +319,11 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository {
 				if ( mIsDebugEnabled ){
 					if ( mNewEntities.Size > 0 ){
 						foreach( SpcfEntity newEntity in mNewEntities ){
-							mLogger.Debug("MATCHED : New Entity " +newEntity.EntityInfo.Definition.TypeName() + " TempId=["+newEntity.TempId+"]");
+							sLogger.Debug("MATCHED : New Entity " +newEntity.EntityInfo.Definition.TypeName() + " TempId=["+newEntity.TempId+"]");
 						}
 					}
 					else{
-						mLogger.Debug("NO New Entities in object-graph closure of [" + mEntityToVisit.EntityInfo.Definition.TypeName() + "] Id=[" + mEntityToVisit.Id + "]");
+						sLogger.Debug("NO New Entities in object-graph closure of [" + mEntityToVisit.EntityInfo.Definition.TypeName() + "] Id=[" + mEntityToVisit.Id + "]");
 					}
 				}
 				

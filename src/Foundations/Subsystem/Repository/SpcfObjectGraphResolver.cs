@@ -23,7 +23,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 		/// <summary>
 		/// Class Generics Logger
 		/// </summary>
-		private static readonly SpcfLogger mLogger = SpcfLogManager.GetLogger(typeof(SpcfObjectGraphResolver));
+		private static readonly SpcfLogger sLogger = SpcfLogManager.GetLogger(typeof(SpcfObjectGraphResolver));
 		
 		/// <summary>
 		/// Determines if Debug logging is enabled
@@ -91,10 +91,10 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 			mEntitiesToResolve = new SpcfEntity[1];
 			mEntitiesToResolve[0] = entity;
 			
-			mIsDebugEnabled = mLogger.IsDebugEnabled();
+			mIsDebugEnabled = sLogger.IsDebugEnabled();
 			if (mIsDebugEnabled)
 			{
-				mLogger.Debug("Entities to resolve: " + PrintEntitiesToResolve());
+				sLogger.Debug("Entities to resolve: " + PrintEntitiesToResolve());
 			}
 		}
 
@@ -137,11 +137,11 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 			
 			mEntitiesToResolve = new SpcfEntity[entities.Length];
 			SpcfArraysUtil.Copy(/* from Array */ entities, 0, /*  to Array */ mEntitiesToResolve, 0, entities.Length);
-			mIsDebugEnabled = mLogger.IsDebugEnabled();
+			mIsDebugEnabled = sLogger.IsDebugEnabled();
 			
 			if (mIsDebugEnabled)
 			{
-				mLogger.Debug("Entities to resolve: " + PrintEntitiesToResolve());
+				sLogger.Debug("Entities to resolve: " + PrintEntitiesToResolve());
 			}
 		}
 		
@@ -161,11 +161,11 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 				{
 					indentSB.Append(indentUnit);
 				}
-				mLogger.Info(indentSB + (mOperationName == null ? "    " : mOperationName.ToString()) + " " + message);
+				sLogger.Info(indentSB + (mOperationName == null ? "    " : mOperationName.ToString()) + " " + message);
 			}
 			else 
 			{
-				mLogger.Info((mOperationName == null ? "    " : mOperationName.ToString()) + " " + message);
+				sLogger.Info((mOperationName == null ? "    " : mOperationName.ToString()) + " " + message);
 			}
 		}
 		
@@ -209,9 +209,9 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 		/// </param>
 		private void VisitEntityForSave(SpcfEntity entity, int depth) 
 		{
-			if (mLogger.IsDebugEnabled())
+			if (sLogger.IsDebugEnabled())
 			{
-				mLogger.Debug("Visiting "
+				sLogger.Debug("Visiting "
 					+ ReportEntityState(entity)
 					+ " Entity [" + entity.EntityInfo.Definition.TypeName()
 					+ "] Id=[" + entity.Id
@@ -726,7 +726,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 		{
 			string reportEntityState = "";
 
-			if (mLogger.IsDebugEnabled())
+			if (sLogger.IsDebugEnabled())
 			{
 				reportEntityState = "UNCHANGED";
 				if (entity.EntityInfo.IsNew())
@@ -839,7 +839,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 				
 				if (mIsDebugEnabled)
 				{
-					mLogger.Debug("Prune : Start ...");
+					sLogger.Debug("Prune : Start ...");
 				}
 				for (int ei = 0; ei < mEntitiesToResolve.Length; ei++)
 				{
@@ -847,7 +847,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 					
 					if (mIsDebugEnabled)
 					{
-						mLogger.Debug(
+						sLogger.Debug(
 							"Prune : Processing initial Entity ["
 								+ entity.EntityInfo.Definition.TypeName()
 								+ "] TempId=[" + entity.TempId + "]");
@@ -865,7 +865,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 							{
 								if (mIsDebugEnabled)
 								{
-									mLogger.Debug(
+									sLogger.Debug(
 										"Eliminated duplicate Entity ["
 											+ entity.EntityInfo.Definition.TypeName()
 											+ "] TempId=[" + entity.TempId + "]");
@@ -878,7 +878,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 							{
 								if (mIsDebugEnabled)
 								{
-									mLogger.Debug(
+									sLogger.Debug(
 										"Eliminated pruned duplicate Entity ["
 											+ entity.EntityInfo.Definition.TypeName()
 											+ "] TempId=[" + entity.TempId + "]");
@@ -906,7 +906,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 						
 						if (mIsDebugEnabled)
 						{
-							mLogger.Debug(
+							sLogger.Debug(
 								"Prune : FINAL Entity ["
 									+ entity.EntityInfo.Definition.TypeName()
 									+ "] TempId=[" + entity.TempId + "]");
@@ -920,7 +920,7 @@ namespace Intuit.Jalrato.Foundations.Subsystem.Repository
 				}
 				if (mIsDebugEnabled)
 				{
-					mLogger.Debug("Prune : End ...");
+					sLogger.Debug("Prune : End ...");
 				}
 				return resolvedPrunedEntities;
 			}
